@@ -203,7 +203,7 @@ public class AlphaBG : PerPixelAlphaForm
             
             case Win32.WM_WINDOWPOSCHANGED:
                 // keeps the windows moving together
-                if (myForm != null)
+                if (myForm != null && m.LParam != IntPtr.Zero)
                 {
                     // The main form follows every move of the backdrop, including moves made by
                     // dragging.
