@@ -303,7 +303,7 @@ public class AlphaBG : PerPixelAlphaForm
 		if (currentOpacity <= 0.2)
 		{
 			fadeOut.Stop();
-			Application.Exit();
+			Application.ExitThread();
 		}
 		else
 		{
@@ -326,8 +326,8 @@ public class AlphaBG : PerPixelAlphaForm
 
 	private void MainFormClosing(object sender, CancelEventArgs e)
 	{
-		// Closing is always cancelled, so it can end either in the fade-out or in
-		// Application.Exit.
+		// Closing is always cancelled, and the program ends either after the fade-out or at once,
+		// through Application.ExitThread: Application.Exit would close the main form again.
 		e.Cancel = true;
 		if ((AlphaBGSettings & Settings.FadeClose) == Settings.FadeClose)
 		{
@@ -335,7 +335,7 @@ public class AlphaBG : PerPixelAlphaForm
 			currentOpacity = 1;
 			fadeOut.Start();
 		}
-		else Application.Exit();
+		else Application.ExitThread();
 	}
 
 	private void MainFormControlAdded(object sender, ControlEventArgs e)
