@@ -15,6 +15,9 @@ static class Screen
 	[DllImport("libc")] static extern int dup2(int fd, int fd2);
 	[DllImport("libc")] static extern int close(int fd);
 
+	// An exception in a handler fails the test instead of opening Mono's error dialog.
+	static Screen() { Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException); }
+
 	public static Form MainForm()
 	{
 		Form form = new Form();
@@ -29,8 +32,15 @@ static class Screen
 		Bitmap image = new Bitmap(300, 200);
 		for (int x = 0; x < 300; x++)
 			for (int y = 0; y < 200; y++)
-				image.SetPixel(x, y, Color.FromArgb(200, x % 256, y, 0));
+				image.SetPixel(x, y, Color.FromArgb(x % 256, y, 0));
 		return image;
+	}
+
+	public static string ImageFile()
+	{
+		string path = Path.GetTempFileName();
+		Image().Save(path, System.Drawing.Imaging.ImageFormat.Png);
+		return path;
 	}
 
 	// Runs the action and returns the constant alpha of every UpdateLayeredWindow it made.
@@ -57,11 +67,10 @@ static class Screen
 		return (Message)args[0];
 	}
 
-	// Runs the message loop until the condition holds or five seconds pass.
-	public static bool Until(Func<bool> condition)
+	// Runs the message loop, which the fade timers need, for the given time.
+	public static void Pump(int milliseconds)
 	{
-		DateTime end = DateTime.Now.AddSeconds(5);
-		while (!condition() && DateTime.Now < end) Application.DoEvents();
-		return condition();
+		DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+		while (DateTime.Now < end) Application.DoEvents();
 	}
 }
