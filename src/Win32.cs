@@ -61,24 +61,24 @@ internal class Win32
 		public uint flags;
 	}
 
-	[DllImport("user32.dll", ExactSpelling = true, SetLastError = true)]
+	[DllImport("user32.dll", ExactSpelling = true)]
 	public static extern bool UpdateLayeredWindow(IntPtr hwnd, IntPtr hdcDst, ref Point pptDst, ref Size psize, IntPtr hdcSrc, ref Point pptSrc, int crKey, ref BLENDFUNCTION pblend, int dwFlags);
 
-	[DllImport("user32.dll", ExactSpelling = true, SetLastError = true)]
+	[DllImport("user32.dll", ExactSpelling = true)]
 	public static extern IntPtr GetDC(IntPtr hWnd);
 
 	[DllImport("user32.dll", ExactSpelling = true)]
 	public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
-	[DllImport("gdi32.dll", ExactSpelling = true, SetLastError = true)]
+	[DllImport("gdi32.dll", ExactSpelling = true)]
 	public static extern IntPtr CreateCompatibleDC(IntPtr hDC);
 
-	[DllImport("gdi32.dll", ExactSpelling = true, SetLastError = true)]
+	[DllImport("gdi32.dll", ExactSpelling = true)]
 	public static extern bool DeleteDC(IntPtr hdc);
 
 	[DllImport("gdi32.dll", ExactSpelling = true)]
 	public static extern IntPtr SelectObject(IntPtr hDC, IntPtr hObject);
 
-	[DllImport("gdi32.dll", ExactSpelling = true, SetLastError = true)]
+	[DllImport("gdi32.dll", ExactSpelling = true)]
 	public static extern bool DeleteObject(IntPtr hObject);
 }
