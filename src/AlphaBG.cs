@@ -102,8 +102,8 @@ public class AlphaBG : PerPixelAlphaForm
 		Bitmap tempCursor;
 		int hotX = hotPoint.X, hotY = hotPoint.Y;
 		
-		// Pad the cursor with transparent pixels so the hot point is where expected
-		tempCursor = checked(new Bitmap((cursor.Width * 2 - hotX), (cursor.Height * 2 - hotY)));
+		// Pad the cursor with transparent pixels so the hot point is at the centre, an icon's hot spot
+		tempCursor = checked(new Bitmap(cursor.Width * 2, cursor.Height * 2));
 		Graphics g = Graphics.FromImage(tempCursor);
 		g.Clear(Color.FromArgb(0, 0, 0, 0));
 
@@ -133,8 +133,8 @@ public class AlphaBG : PerPixelAlphaForm
 
 		cursorImage = new Bitmap(cursor);
 
-		// Pad the cursor with transparent pixels so the hot point is where expected
-		tempCursor = checked(new Bitmap((cursorImage.Width * 2 - hotX), (cursorImage.Height * 2 - hotY)));
+		// Pad the cursor with transparent pixels so the hot point is at the centre, an icon's hot spot
+		tempCursor = checked(new Bitmap(cursorImage.Width * 2, cursorImage.Height * 2));
 		Graphics g = Graphics.FromImage(tempCursor);
 		g.Clear(Color.FromArgb(0, 0, 0, 0));
 
@@ -149,12 +149,15 @@ public class AlphaBG : PerPixelAlphaForm
 
 		g.Dispose();
 		tempCursor.Dispose();
+		cursorImage.Dispose();
 	}
 
 	public void SetCursor(string cursor)
 	{
-		this.Cursor = new Cursor(new Bitmap(cursor).GetHicon());
-		myForm.Cursor = new Cursor(new Bitmap(cursor).GetHicon());
+		Bitmap cursorImage = new Bitmap(cursor);
+		this.Cursor = new Cursor(cursorImage.GetHicon());
+		myForm.Cursor = new Cursor(cursorImage.GetHicon());
+		cursorImage.Dispose();
 	}
 	
 	public void SetCursor(Cursor cursor)

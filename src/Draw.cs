@@ -44,6 +44,8 @@ internal class Draw
 			if (ctrl.Tag != null && ctrl.Tag.ToString() == "alpha")
 			{
 				Rectangle rect = new Rectangle(ctrl.Location.X, ctrl.Location.Y, ctrl.Width, ctrl.Height);
+				temp.Dispose();
+				gTemp.Dispose();
 				temp = new Bitmap(ctrl.Width, ctrl.Height);
 				gTemp = Graphics.FromImage(temp);
 
@@ -75,6 +77,8 @@ internal class Draw
 		if (ctrl.Tag != null && ctrl.Tag.ToString() == "alpha")
 		{
 			Rectangle rect = new Rectangle(ctrl.Location.X, ctrl.Location.Y, ctrl.Width, ctrl.Height);
+			temp.Dispose();
+			gTemp.Dispose();
 			temp = new Bitmap(ctrl.Width, ctrl.Height);
 			gTemp = Graphics.FromImage(temp);
 

@@ -57,6 +57,25 @@ public class ControlTests
 		bg.Dispose();
 	}
 
+	[Fact]
+	public void HotPointLandsOnTheCursorsCentre()
+	{
+		Form form = Screen.MainForm();
+		AlphaBG bg = new AlphaBG(Screen.Image(), form);
+		Bitmap image = new Bitmap(16, 16);
+		image.SetPixel(3, 4, Color.Red);
+		string file = System.IO.Path.GetTempFileName();
+		image.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+		// An icon's hot spot is its centre, so the one opaque pixel, the hot point, must be there.
+		foreach (System.Action set in new System.Action[] { () => bg.SetCursor(image, new Point(3, 4)), () => bg.SetCursor(file, new Point(3, 4)) })
+		{
+			set();
+			Bitmap shown = Bitmap.FromHicon(form.Cursor.Handle);
+			Assert.Equal(255, shown.GetPixel(shown.Width / 2, shown.Height / 2).A);
+		}
+		bg.Dispose();
+	}
+
 	class Layered : PerPixelAlphaForm
 	{
 		public int ExStyle { get { return CreateParams.ExStyle; } }
