@@ -17,7 +17,6 @@ internal class Draw
 		// Each control is drawn onto a copy at its own position on the main form, so the backdrop
 		// shows the controls while the main form is hidden.
 		Bitmap alphaForeground = new Bitmap(bg.AlphaBackground);
-		Graphics g = Graphics.FromImage(alphaForeground);
 		foreach (Control ctrl in bg.MainForm.Controls)
 		{
 			Rectangle rect = new Rectangle(ctrl.Location.X, ctrl.Location.Y, ctrl.Width, ctrl.Height);
@@ -27,14 +26,12 @@ internal class Draw
 		// Setting AlphaBackground also pushes the combined image to the screen.
 		bg.AlphaBackground = new Bitmap(alphaForeground);
 		alphaForeground.Dispose();
-		g.Dispose();
 	}
 
 	public static void SetMainFormBG(AlphaBG bg)
 	{
 		Bitmap alphaForeground = new Bitmap(bg.AlphaBackground);
 		Bitmap temp = new Bitmap(1, 1);
-		Graphics g = Graphics.FromImage(alphaForeground);
 		Graphics gTemp = bg.CreateGraphics();
 
 		foreach (Control ctrl in bg.MainForm.Controls)
@@ -43,7 +40,6 @@ internal class Draw
 			// control's own location, so the control seems to show the backdrop behind it.
 			if (ctrl.Tag != null && ctrl.Tag.ToString() == "alpha")
 			{
-				Rectangle rect = new Rectangle(ctrl.Location.X, ctrl.Location.Y, ctrl.Width, ctrl.Height);
 				temp.Dispose();
 				gTemp.Dispose();
 				temp = new Bitmap(ctrl.Width, ctrl.Height);
@@ -57,7 +53,6 @@ internal class Draw
 			}
 		}
 
-		g.Dispose();
 		gTemp.Dispose();
 		temp.Dispose();
 		alphaForeground.Dispose();
@@ -71,12 +66,10 @@ internal class Draw
 	{
 		Bitmap alphaForeground = new Bitmap(bg.AlphaBackground);
 		Bitmap temp = new Bitmap(1, 1);
-		Graphics g = Graphics.FromImage(alphaForeground);
 		Graphics gTemp = bg.CreateGraphics();
 
 		if (ctrl.Tag != null && ctrl.Tag.ToString() == "alpha")
 		{
-			Rectangle rect = new Rectangle(ctrl.Location.X, ctrl.Location.Y, ctrl.Width, ctrl.Height);
 			temp.Dispose();
 			gTemp.Dispose();
 			temp = new Bitmap(ctrl.Width, ctrl.Height);
@@ -87,7 +80,6 @@ internal class Draw
 			ctrl.BackgroundImage = new Bitmap(temp);
 		}
 
-		g.Dispose();
 		gTemp.Dispose();
 		temp.Dispose();
 		alphaForeground.Dispose();
