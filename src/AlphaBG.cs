@@ -99,18 +99,14 @@ public class AlphaBG : PerPixelAlphaForm
 
 	public void SetCursor(Bitmap cursor, Point hotPoint)
 	{
-		Bitmap tempCursor;
 		int hotX = hotPoint.X, hotY = hotPoint.Y;
 		
 		// Pad the cursor with transparent pixels so the hot point is at the centre, an icon's hot spot
-		tempCursor = checked(new Bitmap(cursor.Width * 2, cursor.Height * 2));
+		Bitmap tempCursor = new Bitmap(cursor.Width * 2, cursor.Height * 2);
 		Graphics g = Graphics.FromImage(tempCursor);
 		g.Clear(Color.FromArgb(0, 0, 0, 0));
 
-		checked
-		{
-			g.DrawImage(cursor, (cursor.Width - hotX), (cursor.Height - hotY), cursor.Width, cursor.Height);
-		}
+		g.DrawImage(cursor, cursor.Width - hotX, cursor.Height - hotY, cursor.Width, cursor.Height);
 
 		// Set the new cursor
 		this.Cursor = new Cursor(tempCursor.GetHicon());
@@ -128,20 +124,16 @@ public class AlphaBG : PerPixelAlphaForm
 
 	public void SetCursor(string cursor, Point hotPoint)
 	{
-		Bitmap tempCursor, cursorImage;
 		int hotX = hotPoint.X, hotY = hotPoint.Y;
 
-		cursorImage = new Bitmap(cursor);
+		Bitmap cursorImage = new Bitmap(cursor);
 
 		// Pad the cursor with transparent pixels so the hot point is at the centre, an icon's hot spot
-		tempCursor = checked(new Bitmap(cursorImage.Width * 2, cursorImage.Height * 2));
+		Bitmap tempCursor = new Bitmap(cursorImage.Width * 2, cursorImage.Height * 2);
 		Graphics g = Graphics.FromImage(tempCursor);
 		g.Clear(Color.FromArgb(0, 0, 0, 0));
 
-		checked
-		{
-			g.DrawImage(cursorImage, (cursorImage.Width - hotX), (cursorImage.Height - hotY), cursorImage.Width, cursorImage.Height);
-		}
+		g.DrawImage(cursorImage, cursorImage.Width - hotX, cursorImage.Height - hotY, cursorImage.Width, cursorImage.Height);
 
 		// Set the new cursor
 		this.Cursor = new Cursor(tempCursor.GetHicon());
@@ -211,12 +203,7 @@ public class AlphaBG : PerPixelAlphaForm
                     // The main form follows every move of the backdrop, including moves made by
                     // dragging.
                     Win32.WINDOWPOS position = (Win32.WINDOWPOS)m.GetLParam(typeof(Win32.WINDOWPOS));
-                    
-                    Point actualPosition = new Point();
-
-                    actualPosition.X = position.x;
-                    actualPosition.Y = position.y;
-                    myForm.Location = actualPosition;
+                    myForm.Location = new Point(position.x, position.y);
                 }
                 break;
             case Win32.WM_SYSCOMMAND:
