@@ -6,11 +6,11 @@ using System.Timers;
 
 public class AlphaBG : PerPixelAlphaForm
 {
-	public enum  Settings
+	/// <summary>
+	/// The values are bit flags and can be combined; All sets all five.
+	/// </summary>
+	public enum Settings
 	{
-		/// <summary>
-		/// The values are bit flags and can be combined; All sets all five.
-		/// </summary>
 		MovementFade = 1,
 		DrawControls = 2,
 		FadeClose = 4,
