@@ -30,7 +30,7 @@ internal class Draw
 
 	public static void SetMainFormBG(AlphaBG bg)
 	{
-		Bitmap alphaForeground = new Bitmap(bg.AlphaBackground);
+		Bitmap alphaBackground = new Bitmap(bg.AlphaBackground);
 		Bitmap temp = new Bitmap(1, 1);
 		Graphics gTemp = bg.CreateGraphics();
 
@@ -47,7 +47,7 @@ internal class Draw
 
 				// The source rectangle is in backdrop pixels at the control's location, and the
 				// destination is the control's full size at its origin.
-				gTemp.DrawImage(alphaForeground, new RectangleF(0, 0, ctrl.Width, ctrl.Height), new RectangleF(ctrl.Location.X, ctrl.Location.Y, ctrl.Width, ctrl.Height), GraphicsUnit.Pixel);
+				gTemp.DrawImage(alphaBackground, new RectangleF(0, 0, ctrl.Width, ctrl.Height), new RectangleF(ctrl.Location.X, ctrl.Location.Y, ctrl.Width, ctrl.Height), GraphicsUnit.Pixel);
 
 				ctrl.BackgroundImage = new Bitmap(temp);
 			}
@@ -55,7 +55,7 @@ internal class Draw
 
 		gTemp.Dispose();
 		temp.Dispose();
-		alphaForeground.Dispose();
+		alphaBackground.Dispose();
 	}
 
 	/// <summary>
@@ -64,7 +64,7 @@ internal class Draw
 	/// </summary>
 	public static void SetMainFormBG(AlphaBG bg, Control ctrl)
 	{
-		Bitmap alphaForeground = new Bitmap(bg.AlphaBackground);
+		Bitmap alphaBackground = new Bitmap(bg.AlphaBackground);
 		Bitmap temp = new Bitmap(1, 1);
 		Graphics gTemp = bg.CreateGraphics();
 
@@ -75,13 +75,13 @@ internal class Draw
 			temp = new Bitmap(ctrl.Width, ctrl.Height);
 			gTemp = Graphics.FromImage(temp);
 
-			gTemp.DrawImage(alphaForeground, new RectangleF(0, 0, ctrl.Width, ctrl.Height), new RectangleF(ctrl.Location.X, ctrl.Location.Y, ctrl.Width, ctrl.Height), GraphicsUnit.Pixel);
+			gTemp.DrawImage(alphaBackground, new RectangleF(0, 0, ctrl.Width, ctrl.Height), new RectangleF(ctrl.Location.X, ctrl.Location.Y, ctrl.Width, ctrl.Height), GraphicsUnit.Pixel);
 
 			ctrl.BackgroundImage = new Bitmap(temp);
 		}
 
 		gTemp.Dispose();
 		temp.Dispose();
-		alphaForeground.Dispose();
+		alphaBackground.Dispose();
 	}
 }
